@@ -22,6 +22,14 @@ namespace WyrmTests
         }
 
         /// <summary>
+        /// Raises a control's event as the user's key or click does.
+        /// </summary>
+        private static void Raise(Control control, string on, EventArgs e)
+        {
+            typeof(Control).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
+        }
+
+        /// <summary>
         /// Clicks Start and returns the message of the one error window it opened.
         /// </summary>
         private static string StartError(Frontend form)
@@ -86,18 +94,26 @@ namespace WyrmTests
         }
 
         [Fact]
-        public void EnterInBitmapPathLoadsThePreview()
+        public void EnterOrShowPreviewLoadsThePreview()
         {
             using (Frontend form = new Frontend())
             {
+                form.Show();
                 TextBox bitmap = Get<TextBox>(form, "bmp_path");
-                MethodInfo keyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
-                bitmap.Text = Path.Combine(dir, "t.bmp");
-                keyDown.Invoke(bitmap, new object[] { new KeyEventArgs(Keys.Enter) });
-                Assert.Equal(new Size(212, 142), Get<Image>(form, "bmp_preview").Size);
                 bitmap.Text = Path.Combine(dir, "none.bmp");
-                keyDown.Invoke(bitmap, new object[] { new KeyEventArgs(Keys.Enter) });
+                Raise(bitmap, "OnKeyDown", new KeyEventArgs(Keys.Enter));
                 Assert.Equal("File Not Found", bitmap.Text);
+                Assert.Null(Get<Image>(form, "bmp_preview"));
+
+                bitmap.Text = Path.Combine(dir, "t.bmp");
+                Raise(bitmap, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+                Assert.Equal(new Size(212, 142), Get<Image>(form, "bmp_preview").Size);
+
+                typeof(Frontend).GetField("bmp_preview", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, null);
+                CheckBox show = Get<CheckBox>(form, "bmp_showpreview");
+                Raise(show, "OnClick", EventArgs.Empty);
+                Raise(show, "OnClick", EventArgs.Empty);
+                Assert.Equal(new Size(212, 142), Get<Image>(form, "bmp_preview").Size);
             }
         }
 
