@@ -114,6 +114,12 @@ namespace WyrmTests
                 Raise(show, "OnClick", EventArgs.Empty);
                 Raise(show, "OnClick", EventArgs.Empty);
                 Assert.Equal(new Size(212, 142), Get<Image>(form, "bmp_preview").Size);
+
+                bitmap.Text = Path.Combine(dir, "text.bmp");
+                File.WriteAllText(bitmap.Text, "no image");
+                Raise(show, "OnClick", EventArgs.Empty);
+                Raise(show, "OnClick", EventArgs.Empty);
+                Assert.Equal("File Not Found", bitmap.Text);
             }
         }
 

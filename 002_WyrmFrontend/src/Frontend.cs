@@ -709,9 +709,12 @@ namespace Wyrm.Frontend
 					try
 					{
 						// The source is scaled to the fixed 212x142 preview box, and that copy is
-						// kept while the scaled bitmap is disposed; the loaded source image is not
-						// disposed and keeps its file open.
-						Bitmap bmp = new Bitmap( Image.FromFile(bmp_filechooser.FileName), new Size(212, 142) );
+						// kept while the scaled bitmap, the source and the old preview are disposed.
+						Bitmap bmp;
+						using (Image source = Image.FromFile(bmp_filechooser.FileName))
+							bmp = new Bitmap( source, new Size(212, 142) );
+						if (bmp_preview != null)
+							bmp_preview.Dispose();
 						bmp_preview = (Image) bmp.Clone();
 						bmp.Dispose();
 						
@@ -745,11 +748,22 @@ namespace Wyrm.Frontend
 			if (me.Checked)
 				if (File.Exists(bmp_path.Text))
 				{
-					Bitmap bmp = new Bitmap( Image.FromFile(bmp_path.Text), new Size(212, 142) );
-					bmp_preview = (Image) bmp.Clone();
-					bmp.Dispose();
-					
-					this.Refresh();
+					try
+					{
+						Bitmap bmp;
+						using (Image source = Image.FromFile(bmp_path.Text))
+							bmp = new Bitmap( source, new Size(212, 142) );
+						if (bmp_preview != null)
+							bmp_preview.Dispose();
+						bmp_preview = (Image) bmp.Clone();
+						bmp.Dispose();
+						
+						this.Refresh();
+					}
+					catch
+					{
+						bmp_path.Text = "File Not Found";
+					}
 				}
 				else
 					bmp_path.Text = "File Not Found";
@@ -763,7 +777,11 @@ namespace Wyrm.Frontend
 			{
 				try
 				{
-					Bitmap bmp = new Bitmap( Image.FromFile(bmp_path.Text), new Size(212, 142) );
+					Bitmap bmp;
+					using (Image source = Image.FromFile(bmp_path.Text))
+						bmp = new Bitmap( source, new Size(212, 142) );
+					if (bmp_preview != null)
+						bmp_preview.Dispose();
 					bmp_preview = (Image) bmp.Clone();
 					bmp.Dispose();
 					this.Refresh();
