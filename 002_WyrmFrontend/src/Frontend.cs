@@ -284,13 +284,16 @@ namespace Wyrm.Frontend
 		{
 			base.OnPaint (e);
 			
-			e.Graphics.DrawLine( new Pen(Color.Black, 2), 0, 0, 640, 0);
-			e.Graphics.DrawLine( new Pen(Color.Black, 3), 0, 240, 640, 240);
-			e.Graphics.DrawLine( new Pen(Color.Black, 3), 0, 33, 640, 33);
-			e.Graphics.DrawLine( new Pen(Color.Black, 3), 0, 275, 640, 275);
-			
-			e.Graphics.DrawLine( new Pen(Color.Black, 2), 145, 33, 145, 240);
-			e.Graphics.DrawLine( new Pen(Color.Black, 2), 345, 33, 345, 240);
+			using (Pen thin = new Pen(Color.Black, 2), thick = new Pen(Color.Black, 3))
+			{
+				e.Graphics.DrawLine( thin, 0, 0, 640, 0);
+				e.Graphics.DrawLine( thick, 0, 240, 640, 240);
+				e.Graphics.DrawLine( thick, 0, 33, 640, 33);
+				e.Graphics.DrawLine( thick, 0, 275, 640, 275);
+				
+				e.Graphics.DrawLine( thin, 145, 33, 145, 240);
+				e.Graphics.DrawLine( thin, 345, 33, 345, 240);
+			}
 			
 			// The logo is optional; if melogo.jpg failed to load, the image is null and the draw
 			// throws, which is swallowed so the rest of the form still paints.
