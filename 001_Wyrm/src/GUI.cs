@@ -36,7 +36,7 @@ namespace Wyrm
         /// <summary>
         /// Writes nothing unless Debug is on. With Log off, the text goes to the console with no
         /// newline added. With Log on, text under 5 characters still goes to the console and text
-        /// over 5 characters goes to the log.
+        /// of 5 characters or more goes to the log.
         /// </summary>
         public void DebugMsg(string text)
         {
@@ -44,7 +44,7 @@ namespace Wyrm
                 Console.Write(text);
             }		else if (m_debug && text.Length < 5) {
                 Console.Write(text);
-            }		else if (m_debug && m_log && text.Length > 5) {
+            }		else if (m_debug && m_log && text.Length >= 5) {
                 Wyrm.logWriter.LogMessage(text);
             }
         }
