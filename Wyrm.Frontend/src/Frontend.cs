@@ -712,14 +712,13 @@ namespace Wyrm.Frontend
 					try
 					{
 						// The source is scaled to the fixed 212x142 preview box, and that copy is
-						// kept while the scaled bitmap, the source and the old preview are disposed.
+						// kept while the source and the old preview are disposed.
 						Bitmap bmp;
 						using (Image source = Image.FromFile(bmp_filechooser.FileName))
 							bmp = new Bitmap( source, new Size(212, 142) );
 						if (bmp_preview != null)
 							bmp_preview.Dispose();
-						bmp_preview = (Image) bmp.Clone();
-						bmp.Dispose();
+						bmp_preview = bmp;
 						
 						bmp_path.Text = bmp_filechooser.FileName;
 						
@@ -758,8 +757,7 @@ namespace Wyrm.Frontend
 							bmp = new Bitmap( source, new Size(212, 142) );
 						if (bmp_preview != null)
 							bmp_preview.Dispose();
-						bmp_preview = (Image) bmp.Clone();
-						bmp.Dispose();
+						bmp_preview = bmp;
 						
 						this.Refresh();
 					}
@@ -785,8 +783,7 @@ namespace Wyrm.Frontend
 						bmp = new Bitmap( source, new Size(212, 142) );
 					if (bmp_preview != null)
 						bmp_preview.Dispose();
-					bmp_preview = (Image) bmp.Clone();
-					bmp.Dispose();
+					bmp_preview = bmp;
 					this.Refresh();
 				}
 				catch
