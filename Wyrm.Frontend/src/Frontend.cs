@@ -674,21 +674,13 @@ namespace Wyrm.Frontend
 		
 		private void sta_choose_Click(object sender, EventArgs e)
 		{
-			DialogResult choosen;
-			
-			choosen = sta_filechooser.ShowDialog();
-			
-			if (choosen == DialogResult.OK)
+			if (sta_filechooser.ShowDialog() == DialogResult.OK)
 				sta_path.Text = sta_filechooser.SelectedPath;
 		}
 		
 		private void reg_choose_Click(object sender, EventArgs e)
 		{
-			DialogResult choosen;
-			
-			choosen = reg_filechooser.ShowDialog();
-			
-			if (choosen == DialogResult.OK)
+			if (reg_filechooser.ShowDialog() == DialogResult.OK)
 				reg_path.Text = reg_filechooser.FileName;
 		}
 		
@@ -702,11 +694,7 @@ namespace Wyrm.Frontend
 		
 		private void bmp_choose_Click(object sender, EventArgs e)
 		{
-			DialogResult choosen;
-			
-			choosen = bmp_filechooser.ShowDialog();
-			
-			if (choosen == DialogResult.OK)
+			if (bmp_filechooser.ShowDialog() == DialogResult.OK)
 				if (bmp_showpreview.Checked)
 				{				
 					try
