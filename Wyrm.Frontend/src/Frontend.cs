@@ -293,26 +293,26 @@ namespace Wyrm.Frontend
 				
 				e.Graphics.DrawLine( thin, 145, 33, 145, 240);
 				e.Graphics.DrawLine( thin, 345, 33, 345, 240);
-			}
-			
-			// The logo is optional; if melogo.jpg failed to load, the image is null and the draw
-			// throws, which is swallowed so the rest of the form still paints.
-			try
-			{
-				e.Graphics.DrawImage( melogo_right, 349, 60, 280, 154 );
-			}
-			catch 
-			{}
-			
-			// With no preview loaded yet, bmp_preview is null and the draw throws; the catch draws
-			// an empty frame of the same 212x142 preview size in its place.
-			try
-			{
-				e.Graphics.DrawImage( bmp_preview, 230, 280, bmp_preview.Width, bmp_preview.Height );
-			}
-			catch
-			{
-				e.Graphics.DrawRectangle( new Pen(Color.Black, 2), 230, 280, 212, 142);
+				
+				// The logo is optional; if melogo.jpg failed to load, the image is null and the draw
+				// throws, which is swallowed so the rest of the form still paints.
+				try
+				{
+					e.Graphics.DrawImage( melogo_right, 349, 60, 280, 154 );
+				}
+				catch 
+				{}
+				
+				// With no preview loaded yet, bmp_preview is null and the draw throws; the catch draws
+				// an empty frame of the same 212x142 preview size in its place.
+				try
+				{
+					e.Graphics.DrawImage( bmp_preview, 230, 280, bmp_preview.Width, bmp_preview.Height );
+				}
+				catch
+				{
+					e.Graphics.DrawRectangle( thin, 230, 280, 212, 142);
+				}
 			}
 			
 			e.Graphics.DrawString("© by Example Author", Font, Brushes.Black, 510, 390);
